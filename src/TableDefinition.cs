@@ -80,7 +80,7 @@ namespace StateTransitionTestCreator {
 			Definition definition = new Definition(this , definitions.Count);
 			DefinitionStateMachine instance = DefinitionStateMachine.Instance;
 			definitions.Add(definition);
-			instance.tableTransitions.AddTransitionState();
+			instance.tableTransitions.AddTransitionState(this);
 			RedrawTable();
 		}
 

@@ -162,7 +162,7 @@ namespace StateTransitionTestCreator
         
         public void SaveBitmap()
         {
-        	String fileName = Path.GetDirectoryName(Application.ExecutablePath) + "\\tmp.jpg";
+        	String fileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "tmp.jpg");
         	myBitmap.Save(fileName, ImageFormat.Jpeg);
         }
 		

@@ -150,7 +150,6 @@ namespace StateTransitionTestCreator
 			firstState.Enter += new EventHandler(StartStateEnter);
 			firstState.Leave += new EventHandler(StartStateLeave);
 			
-			firstState.Click += new EventHandler(firstStateClick);
 			
 			
 			for (int i = 0; i < definitionStateMachineTmp.tableStates.definitions.Count; i++) {		
@@ -166,6 +165,7 @@ namespace StateTransitionTestCreator
 			
 			// Select the current state in the dropdown
 			firstState.SelectedIndex = SuggestState();
+			firstState.SelectedItemChanged += new EventHandler(firstStateClick);
 			
 			// Last Event of test case
 			lastEvent = new Label();

@@ -198,7 +198,11 @@ namespace StateTransitionTestCreator
 
                                 eventNumber = Convert.ToInt32(childNode.InnerText, CultureInfo.InvariantCulture);
                                 testCaseTransition = testCase.GetTransition(testCaseTransitionNumber);
-                                testCaseTransition.UpdateTransition(eventNumber);
+                                if (testCaseTransitionNumber == 0)
+                                {
+                                    testCaseTransition.UpdateTransition(sourceState);
+                                }
+                                testCaseTransition.firstEvent.SelectedIndex = testCaseTransition.firstEventID.IndexOf(eventNumber);
                                 testCaseTransitionNumber++;
                             }
                         }

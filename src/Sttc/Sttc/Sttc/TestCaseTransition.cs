@@ -72,7 +72,6 @@ namespace StateTransitionTestCreator
 			this.firstEvent.Size = new System.Drawing.Size(100, 19);
 			this.firstEvent.Wrap = true;
 			
-			this.firstEvent.Click += new EventHandler(firstEventClick);
 			UpdateFirstEvent(stateIndex);
 			this.firstEvent.Enter += new EventHandler(this.FirstEventEnter);
 			this.firstEvent.Leave += new EventHandler(this.FirstEventLeave);
@@ -155,6 +154,8 @@ namespace StateTransitionTestCreator
 			int eventIndex = -1;
 			
 			def = (Definition) ds.tableStates.definitions[stateIndex];
+			firstEvent.SelectedItemChanged -= new EventHandler(firstEventClick);
+			firstEvent.SelectedIndex = -1;
 			firstEvent.Items.Clear();
 			firstEventID.Clear();
 			
@@ -171,8 +172,9 @@ namespace StateTransitionTestCreator
 			}
 			firstEvent.Text = firstEvent.Items[SuggestEvent(firstEvent)].ToString();
 			firstEvent.SelectedIndex = SuggestEvent(firstEvent);
+			firstEvent.SelectedItemChanged += new EventHandler(firstEventClick);
 			
-			return eventIndex;
+			return (int) firstEventID[firstEvent.SelectedIndex];
 		}
 	
 		public void UpdateSelectionEvents(DomainUpDown domain, int stateIndex, int eventIndex)

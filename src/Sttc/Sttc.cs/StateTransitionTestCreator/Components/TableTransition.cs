@@ -239,7 +239,7 @@ namespace StateTransitionTestCreator
 		/// <summary>
 		/// Update states
 		/// </summary>
-		public void AddTransitionState()
+		public void AddTransitionState(TableDefinition table)
 		{
 			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			Transition tableTransition;
@@ -247,12 +247,17 @@ namespace StateTransitionTestCreator
 			for (int countTra = 0; countTra < stateMachine.tableTransitions.transitions.Count; countTra++)
 			{
 				tableTransition = (Transition) transitions[countTra];
-				Definition definitionState = (Definition) stateMachine.tableStates.definitions[stateMachine.tableStates.definitions.Count - 1];
-				tableTransition.AddStartState(definitionState.NameField);
-				tableTransition.AddEndState(definitionState.NameField);
-
-				Definition definitionEvnet = (Definition) stateMachine.tableEvents.definitions[stateMachine.tableEvents.definitions.Count - 1];
-				tableTransition.AddEvent(definitionEvnet.NameField);
+				if (table == stateMachine.tableStates)
+				{
+					Definition definitionState = (Definition) stateMachine.tableStates.definitions[stateMachine.tableStates.definitions.Count - 1];
+					tableTransition.AddStartState(definitionState.NameField);
+					tableTransition.AddEndState(definitionState.NameField);
+				}
+				else
+				{
+					Definition definitionEvnet = (Definition) stateMachine.tableEvents.definitions[stateMachine.tableEvents.definitions.Count - 1];
+					tableTransition.AddEvent(definitionEvnet.NameField);
+				}
 			}
 		}
 

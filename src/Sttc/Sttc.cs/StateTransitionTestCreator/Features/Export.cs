@@ -243,7 +243,7 @@ namespace StateTransitionTestCreator
 		private static void CreateBody(StringBuilder html)
 		{
 			// file path
-			string pathImage = Path.GetDirectoryName(Application.ExecutablePath) + "\\tmp.jpg";
+			string pathImage = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "tmp.jpg");
 
 			html.Append("<BODY>");
 

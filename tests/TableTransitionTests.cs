@@ -1,0 +1,42 @@
+using System.Windows.Forms;
+using Xunit;
+
+namespace StateTransitionTestCreator.Tests {
+	public class TableTransitionTests {
+		private DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
+
+		[Fact]
+		public void AddingAStateAddsJustThatStateToTheTransitions() {
+			User.Define("A B" , "go" , 0 , 0 , 1);
+			stateMachine.tableStates.AddDefinition();
+			((Definition)stateMachine.tableStates.definitions[2]).NameField = "C";
+			Assert.Equal(new object[] {"A" , "B" , "C"} , Items(0 , 1));
+			Assert.Equal(new object[] {"go"} , Items(0 , 2));
+			Assert.Equal(new object[] {"A" , "B" , "C"} , Items(0 , 3));
+
+			User.Menu("New");
+			stateMachine.tableTransitions.AddTransition();
+			stateMachine.tableStates.AddDefinition();
+			Assert.Single(Items(0 , 1));
+		}
+
+		[Fact]
+		public void AddingAnEventAddsJustThatEventToTheTransitions() {
+			User.Define("A B" , "go" , 0 , 0 , 1);
+			stateMachine.tableEvents.AddDefinition();
+			((Definition)stateMachine.tableEvents.definitions[1]).NameField = "back";
+			Assert.Equal(new object[] {"A" , "B"} , Items(0 , 1));
+			Assert.Equal(new object[] {"go" , "back"} , Items(0 , 2));
+			Assert.Equal(new object[] {"A" , "B"} , Items(0 , 3));
+		}
+
+		// The items of a transition's start state (1), event (2) or end state (3) selector
+		private object[] Items(int transition , int selector) {
+			Control control = ((Transition)stateMachine.tableTransitions.transitions[transition]).Controls[selector];
+			DomainUpDown.DomainUpDownItemCollection items = ((DomainUpDown)control).Items;
+			object[] result = new object[items.Count];
+			items.CopyTo(result , 0);
+			return result;
+		}
+	}
+}
