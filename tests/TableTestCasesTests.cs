@@ -48,15 +48,15 @@ namespace StateTransitionTestCreator.Tests {
 			Label first = (Label)table.panelHeader.Controls[0];
 			Label second = (Label)table.panelHeader.Controls[1];
 
-			User.Raise(first.ContextMenuStrip , "OnMouseEnter");
+			Open(first);
 			Assert.False(Item(first , "Split table").Available);
-			User.Raise(second.ContextMenuStrip , "OnMouseEnter");
+			Open(second);
 			Assert.True(Item(second , "Delete test case").Enabled);
 			Assert.False(Item(second , "Join table").Available);
 			Item(second , "Split table").PerformClick();
 			Assert.True(second.Left > Setting.ElementWidth);
 
-			User.Raise(second.ContextMenuStrip , "OnMouseEnter");
+			Open(second);
 			Assert.False(Item(second , "Split table").Available);
 			Item(second , "Join table").PerformClick();
 			Assert.Equal(Setting.ElementWidth , second.Left);
@@ -67,7 +67,7 @@ namespace StateTransitionTestCreator.Tests {
 			Assert.Equal(4 , table.panelBody.Controls.Count);
 			Assert.Equal("TC0" , second.Text);
 			Assert.Equal(0 , second.Left);
-			User.Raise(second.ContextMenuStrip , "OnMouseEnter");
+			Open(second);
 			Assert.False(Item(second , "Delete test case").Enabled);
 		}
 
@@ -127,6 +127,12 @@ namespace StateTransitionTestCreator.Tests {
 			Assert.Equal("A back C" , User.Steps(testCase));
 			User.Raise(testCase.lastEvent , "OnClick");
 			Assert.Equal("A back C go A" , User.Steps(testCase));
+		}
+
+		// Right-clicks a caption: its menu opens and closes again
+		private static void Open(Control caption) {
+			caption.ContextMenuStrip.Show(caption , 0 , 0);
+			caption.ContextMenuStrip.Close();
 		}
 
 		private static ToolStripItem Item(Control caption , string text) {

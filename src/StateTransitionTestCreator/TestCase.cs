@@ -93,6 +93,7 @@ namespace StateTransitionTestCreator
 			// ContextMenu Leave Event
 			contextMenu.MouseLeave += new System.EventHandler(ContextMenuLeave);
 			contextMenu.MouseEnter += new System.EventHandler(ContextMenuEnter);
+			contextMenu.Opening += new CancelEventHandler(ContextMenuEnter);
 			
 			// MenuItem Move to left Event
 			contextMenuLeft.Click += new System.EventHandler(MoveLeftMenuItemClick);
