@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -16,6 +17,8 @@ namespace StateTransitionTestCreator.Tests {
 
 		// Clicks a File menu item; a file dialog it opens gets fileName, a MessageBox gets OK
 		public static void Menu(string text , string fileName) {
+			// Mono's file dialog falls back to ~/Desktop when the folder it last showed is gone, and saves nowhere without it
+			Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal) , "Desktop"));
 			Timer timer = new Timer();
 			timer.Interval = 100;
 			timer.Tick += delegate {
