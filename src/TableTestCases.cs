@@ -150,14 +150,12 @@ namespace StateTransitionTestCreator {
 			}
 		}
 
-		// Shows the new name of the state wherever a test case showed the state
+		// Shows the new name of the state wherever a test case showed the state; every first-state selector follows the States table
 		public void UpdateStateName(int index) {
 			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			for(int i = 0;i < testCases.Count;i++) {
 				TestCase testCase = (TestCase)testCases[i];
-				if(testCase.GetIndexFirstState() == index) {
-					testCase.SetFirstState(index);
-				}
+				testCase.SetFirstState(testCase.GetIndexFirstState());
 				for(int j = 0;j < testCase.TransitionCount();j++) {
 					TestCaseTransition transition = testCase.GetTransition(j);
 					if(transition.endStateID == index) {

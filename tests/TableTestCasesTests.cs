@@ -88,6 +88,19 @@ namespace StateTransitionTestCreator.Tests {
 			Assert.Equal(1 , testCase.GetTransition(0).GetIndexEndState());
 		}
 
+		[Fact]
+		public void AfterARenameTheFirstStateSpinsOnThroughTheNewNames() {
+			User.Define("A B C" , "go" , 0 , 0 , 1 , 1 , 0 , 2 , 2 , 0 , 0);
+			User.Raise(table , "OnDoubleClick");
+			DomainUpDown firstState = (DomainUpDown)table.panelBody.Controls[0];
+			firstState.DownButton();
+			((Definition)DefinitionStateMachine.Instance.tableStates.definitions[2]).NameField = "Cee";
+			Assert.Equal("B go Cee" , User.Steps(table.GetTestCase(0)));
+			firstState.DownButton();
+			Assert.Equal("Cee go A" , User.Steps(table.GetTestCase(0)));
+			Assert.Equal(2 , table.GetTestCase(0).GetIndexFirstState());
+		}
+
 		// The Insert, Duplicate and Move menu items are disabled; the methods behind them still keep the indexes right
 		[Fact]
 		public void InsertDuplicateAndSwapKeepEachTestCaseAtItsIndex() {

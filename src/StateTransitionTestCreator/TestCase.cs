@@ -227,8 +227,19 @@ namespace StateTransitionTestCreator
         	Definition definition;
 			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
 			
+			// Fill the dropdown with the states anew, as the constructor does, without moving the first transition
+			firstState.SelectedItemChanged -= new EventHandler(firstStateClick);
+			firstState.SelectedIndex = -1;
+			firstState.Items.Clear();
+			for (int i = 0; i < definitionStateMachineTmp.tableStates.definitions.Count; i++) {
+				definition = (Definition)definitionStateMachineTmp.tableStates.definitions[i];
+				firstState.Items.Add(definition.NameField);
+			}
+			
 			definition = (Definition)definitionStateMachineTmp.tableStates.definitions[index];
 			firstState.Text = definition.NameField;
+			firstState.SelectedIndex = index;
+			firstState.SelectedItemChanged += new EventHandler(firstStateClick);
 			firstStateID = index;
         }
         
