@@ -97,7 +97,7 @@ namespace StateTransitionTestCreator.Tests {
 			Assert.Contains("<TR><TD valign=top>B</TD><TD valign=top>StatesDescription1</TD></TR>" , html);
 			Assert.Contains("<TR><TD valign=top>go</TD><TD valign=top>EventsDescription0</TD></TR>" , html);
 			Assert.Contains("<TR><TD valign=top>B</TD><TD valign=top>go</TD><TD valign=top>A</TD></TR>" , html);
-			Assert.Contains("<TD><strong><i>TC0</strong></i></TD></TR><TR><TD>S</TD><TD valign=top>A</TD></TR><TR><TD> E1</TD><TD valign=top>go</TD></TR><TR><TD> E2</TD><TD valign=top>go</TD></TR>" , html);
+			Assert.Contains("<TD><strong><i>TC0</i></strong></TD></TR><TR><TD>S</TD><TD valign=top>A</TD></TR><TR><TD> E1</TD><TD valign=top>go</TD></TR><TR><TD> E2</TD><TD valign=top>go</TD></TR>" , html);
 			string image = Regex.Match(html , "<IMG SRC=\"([^\"]*)\"").Groups[1].Value;
 			Assert.True(File.GetLastWriteTime(image) > start);
 			using(Bitmap diagram = new Bitmap(image)) {

@@ -142,6 +142,22 @@ namespace StateTransitionTestCreator.Tests {
 			Assert.Equal("A back C go A" , User.Steps(testCase));
 		}
 
+		// A state without outgoing transitions offers no event and leads to no state; no step follows it
+		[Fact]
+		public void AStepFromAStateWithoutTransitionsIsEmptyAndTheLast() {
+			User.Define("A B" , "go" , 1 , 0 , 0);
+			User.Raise(table , "OnDoubleClick");
+			TestCase testCase = table.GetTestCase(0);
+			DomainUpDown firstState = (DomainUpDown)table.panelBody.Controls[0];
+			Assert.Equal("A  " , User.Steps(testCase));
+			firstState.DownButton();
+			User.Raise(testCase.lastEvent , "OnClick");
+			User.Raise(testCase.lastEvent , "OnClick");
+			Assert.Equal("B go A  " , User.Steps(testCase));
+			firstState.UpButton();
+			Assert.Equal("A    " , User.Steps(testCase));
+		}
+
 		// Right-clicks a caption: its menu opens and closes again
 		private static void Open(Control caption) {
 			caption.ContextMenuStrip.Show(caption , 0 , 0);

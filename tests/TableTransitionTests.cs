@@ -30,6 +30,18 @@ namespace StateTransitionTestCreator.Tests {
 			Assert.Equal(new object[] {"A" , "B"} , Items(0 , 3));
 		}
 
+		[Fact]
+		public void AnInsertedTransitionOffersEveryStateAndEvent() {
+			User.Define("A B" , "go" , 0 , 0 , 1 , 1 , 0 , 0);
+			stateMachine.tableTransitions.InsertTransition(1);
+			Assert.Equal(new object[] {"A" , "B"} , Items(1 , 1));
+			Assert.Equal(new object[] {"go"} , Items(1 , 2));
+			Assert.Equal(new object[] {"A" , "B"} , Items(1 , 3));
+			Transition inserted = (Transition)stateMachine.tableTransitions.transitions[1];
+			Assert.Equal("A go A" , inserted.startStateField + " " + inserted.eventTransitionField + " " + inserted.EndState);
+			Assert.Equal("B" , ((Transition)stateMachine.tableTransitions.transitions[2]).startStateField);
+		}
+
 		// The items of a transition's start state (1), event (2) or end state (3) selector
 		private object[] Items(int transition , int selector) {
 			Control control = ((Transition)stateMachine.tableTransitions.transitions[transition]).Controls[selector];

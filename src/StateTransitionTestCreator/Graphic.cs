@@ -70,22 +70,30 @@ namespace StateTransitionTestCreator
 			State state = (State)states[index];
 			
 			Graphics g = Graphics.FromImage(myBitmap);
+			Pen pen = new Pen(setting.ColorState, 1);
+			SolidBrush background = new SolidBrush(setting.StateBackground);
+			SolidBrush text = new SolidBrush(setting.ColorStateText);
 	
-			// DRAW RECTANGE  
-			g.DrawRectangle(	new Pen(new SolidBrush(setting.ColorState), 1), 
-			                	state.location.X, state.location.Y, 
-			                	200, 50);
-			
-			g.FillRectangle( new SolidBrush(setting.StateBackground), 
+			// Fill first, so that the outline stays on all four sides
+			g.FillRectangle( background, 
 			                state.location.X, state.location.Y,
 			                200, 50);
+			
+			// DRAW RECTANGE  
+			g.DrawRectangle(	pen, 
+			                	state.location.X, state.location.Y, 
+			                	200, 50);
 			                
 			//Draw Text
 			g.DrawString(	element.NameField,
 			             	font, 
-			             	new SolidBrush(setting.ColorStateText),
+			             	text,
 			             	state.location.X + 20, state.location.Y + 10);
 		                         
+			text.Dispose();
+			background.Dispose();
+			pen.Dispose();
+			font.Dispose();
 			g.Dispose();
 		}	
 		
@@ -94,6 +102,7 @@ namespace StateTransitionTestCreator
 			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
 			Setting setting = Setting.Instance;
 			Graphics g = Graphics.FromImage(myBitmap);
+			Pen pen = new Pen(setting.ColorTransition, setting.WidthTransition);
 			
 			Point start= new Point();
 			Point end = new Point();
@@ -115,31 +124,31 @@ namespace StateTransitionTestCreator
 				// From to equal
 				start.Y = state.location.Y+50;
 				end.Y =  state.location.Y+ 50 + 20;
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           start, end); 
 				        
 				start = end;
 				end.X += 20;
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           start, end); 
 				
 				start = end;
 				end.Y -= 20;
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           start, end); 
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           end, new Point(end.X - 10, end.Y + 10)); 
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           end, new Point(end.X + 10, end.Y + 10)); 
 			}else if(end.Y > start.Y) { 
 				// To down
 				start.Y = state.location.Y+50;
 				
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           start, end); 
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           end, new Point(end.X - 10, end.Y - 10)); 
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           end, new Point(end.X + 10, end.Y - 10)); 
 			
 			}else{
@@ -147,12 +156,14 @@ namespace StateTransitionTestCreator
 				start.Y = state.location.Y;
 				end.Y = stateEnd.location.Y+50;
 				
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), start, end); 
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, start, end); 
+				g.DrawLine(pen, 
 				           end, new Point(end.X - 10, end.Y + 10)); 
-				g.DrawLine(new Pen(new SolidBrush(setting.ColorTransition), setting.WidthTransition), 
+				g.DrawLine(pen, 
 				           end, new Point(end.X + 10, end.Y + 10)); 
 			}
+			pen.Dispose();
+			g.Dispose();
 		}
 		
         public void Copy2Clipboard()

@@ -201,6 +201,10 @@ namespace StateTransitionTestCreator
         		transition = new TestCaseTransition(tableParent,transitions.Count,0);
         	}else{
         		TestCaseTransition otherTransition = (TestCaseTransition)transitions[transitions.Count-1];
+        		// no step follows a step that leads to no state
+        		if(otherTransition.GetIndexEndState() < 0) {
+        			return;
+        		}
     			transition = new TestCaseTransition(tableParent,transitions.Count,otherTransition.GetIndexEndState());
 
         	}

@@ -35,6 +35,7 @@ namespace StateTransitionTestCreator
                 rtnValue = true;
                 setting.lastFileName = dialog.FileName;
             }
+            dialog.Dispose();
 
             return rtnValue;
         }
@@ -69,6 +70,7 @@ namespace StateTransitionTestCreator
                     setting.lastFileName = dialog.FileName;
                 }
             }
+            dialog.Dispose();
         }
 
         public bool ReadFromFile(string fileName)

@@ -170,11 +170,19 @@ namespace StateTransitionTestCreator
 					firstEventID.Add(eventIndex);
 				}
 			}
-			firstEvent.Text = firstEvent.Items[SuggestEvent(firstEvent)].ToString();
-			firstEvent.SelectedIndex = SuggestEvent(firstEvent);
+			// a state without outgoing transitions offers no event and leads to no state
+			firstEvent.Text = "";
+			endState.Text = "";
+			endStateID = -1;
+			if(firstEvent.Items.Count > 0)
+			{
+				firstEvent.Text = firstEvent.Items[SuggestEvent(firstEvent)].ToString();
+				firstEvent.SelectedIndex = SuggestEvent(firstEvent);
+				eventIndex = (int) firstEventID[firstEvent.SelectedIndex];
+			}
 			firstEvent.SelectedItemChanged += new EventHandler(firstEventClick);
 			
-			return (int) firstEventID[firstEvent.SelectedIndex];
+			return eventIndex;
 		}
 	
 		public void UpdateSelectionEvents(DomainUpDown domain, int stateIndex, int eventIndex)
@@ -194,8 +202,11 @@ namespace StateTransitionTestCreator
 					eventIndex = i;
 				}
 			}
-			domain.SelectedIndex = 0;
-			domain.Text = domain.Items[0].ToString();
+			if(domain.Items.Count > 0)
+			{
+				domain.SelectedIndex = 0;
+				domain.Text = domain.Items[0].ToString();
+			}
 		}
 
 		public void UpdateEndState(int stateIndex, string eventText)

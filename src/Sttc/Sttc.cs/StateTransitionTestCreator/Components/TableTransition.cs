@@ -288,22 +288,27 @@ namespace StateTransitionTestCreator
 		{
 			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 
-			// create a new transition
-			Transition endStateToAdd = new Transition(this, transitions.Count);
+			// the transition in this row
+			Transition endStateToAdd = (Transition) transitions[index];
 
-			// update the end-states
-			Definition definitionState = (Definition) stateMachine.tableStates.definitions[index];
-			endStateToAdd.UpdateEndState(index, definitionState.NameField);
-			endStateToAdd.SetSelectedEndState(0);
+			for (int count = 0; count < stateMachine.tableStates.definitions.Count; count++)
+			{
+				// update the end-states
+				Definition definitionState = (Definition) stateMachine.tableStates.definitions[count];
+				endStateToAdd.AddEndState(definitionState.NameField);
+				endStateToAdd.SetSelectedEndState(0);
 
-			// update the start-states
-			endStateToAdd.UpdateStartState(index, definitionState.NameField);
-			endStateToAdd.SetSelectedStartState(0);
-
-			// update the event
-			Definition definitionEvent = (Definition) stateMachine.tableEvents.definitions[index];
-			endStateToAdd.UpdateEvent(index, definitionEvent.NameField);
-			endStateToAdd.SetSelectedEvent(0);
+				// update the start-states
+				endStateToAdd.AddStartState(definitionState.NameField);
+				endStateToAdd.SetSelectedStartState(0);
+			}
+			for (int count = 0; count < stateMachine.tableEvents.definitions.Count; count++)
+			{
+				// update the event
+				Definition definitionEvent = (Definition) stateMachine.tableEvents.definitions[count];
+				endStateToAdd.AddEvent(definitionEvent.NameField);
+				endStateToAdd.SetSelectedEvent(0);
+			}
 		} // fin UpdateTransition
 
 		/// <summary>

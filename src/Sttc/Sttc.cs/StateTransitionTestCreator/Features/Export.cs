@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.Text;
@@ -32,8 +33,10 @@ namespace StateTransitionTestCreator
 		/// <summary>
 		/// Save information to File
 		/// </summary>
-		private static void SaveAsFile()
+		/// <returns>true: if the file was written, false: otherwise</returns>
+		private static bool SaveAsFile()
 		{
+			bool exported = false;
 			// create a save file dialog window
 			SaveFileDialog saveFile = new SaveFileDialog();
 			// set the title
@@ -53,9 +56,10 @@ namespace StateTransitionTestCreator
 					// save graphic
 					mainForm.SaveGraphic();
 					// export to file
-					WriteToFile(saveFile.FileName);
+					exported = WriteToFile(saveFile.FileName);
 				}
 			}
+			return exported;
 		}
 
 		/// <summary>
@@ -67,7 +71,7 @@ namespace StateTransitionTestCreator
 		{
             html.Append("<TD><strong><i>");
 			html.Append(text);
-            html.Append("</strong></i></TD>");
+            html.Append("</i></strong></TD>");
 		}
 
 		/// <summary>
@@ -92,8 +96,8 @@ namespace StateTransitionTestCreator
 				Definition definition = (Definition) stateMachine.tableStates.definitions[count];
 
                 html.Append("<TR>");
-                html.Append("<TD valign=top>" + definition.NameField + "</TD>").ToString();
-                html.Append("<TD valign=top>" + definition.DescriptionField + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.DescriptionField) + "</TD>").ToString();
                 html.Append("</TR>");
 			}
             html.Append("</TABLE>");
@@ -120,8 +124,8 @@ namespace StateTransitionTestCreator
 				Definition definition = (Definition) stateMachine.tableEvents.definitions[count];
 
                 html.Append("<TR>");
-                html.Append("<TD valign=top>" + definition.NameField + "</TD>").ToString();
-                html.Append("<TD valign=top>" + definition.DescriptionField + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.DescriptionField) + "</TD>").ToString();
                 html.Append("</TR>");
 			}
             html.Append("</TABLE>");
@@ -150,13 +154,13 @@ namespace StateTransitionTestCreator
 
                 Transition transitionRow = (Transition) stateMachine.tableTransitions.transitions[count];
                 Definition definition = (Definition) stateMachine.tableStates.definitions[transitionRow.GetSelectedStartState()];
-                html.Append("<TD valign=top>" + definition.NameField + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
 
                 definition = (Definition) stateMachine.tableEvents.definitions[transitionRow.GetSelectedEvent()];
-                html.Append("<TD valign=top>" + definition.NameField + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
 
                 definition = (Definition) stateMachine.tableStates.definitions[transitionRow.GetSelectedEndState()];
-                html.Append("<TD valign=top>" + definition.NameField + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
 
                 html.Append("</TR>");
 			}
@@ -195,7 +199,7 @@ namespace StateTransitionTestCreator
 			for (int count = 0; count < panel.tableTestCases.TestCaseCount(); count++)
 			{
 				TestCase testCase = panel.tableTestCases.GetTestCase(count);
-            	html.Append("<TD valign=top>" + testCase.GetTextFirstState() + "</TD>").ToString();
+            	html.Append("<TD valign=top>" + WebUtility.HtmlEncode(testCase.GetTextFirstState()) + "</TD>").ToString();
 			}
 			html.Append("</TR>");
 
@@ -212,7 +216,7 @@ namespace StateTransitionTestCreator
 					if (testCase.TransitionCount() > transitionCount)
 					{
 						TestCaseTransition transition = testCase.GetTransition(transitionCount);
-                        html.Append("<TD valign=top>" + transition.GetTextFirstEvent() + "</TD>").ToString();
+                        html.Append("<TD valign=top>" + WebUtility.HtmlEncode(transition.GetTextFirstEvent()) + "</TD>").ToString();
 					}
 					else
 					{
@@ -305,7 +309,7 @@ namespace StateTransitionTestCreator
 				sw.Close();
 				exported = true;
 			}
-			catch (IndexOutOfRangeException exception) 
+			catch (Exception exception) 
 			{
 				MessageBox MBox = new MessageBox("Error occurred while saving file:\n" + exception);
 				MBox.ShowDialog();
@@ -325,8 +329,7 @@ namespace StateTransitionTestCreator
 		/// <returns></returns>
 		public bool ExportToHTML()
 		{
-			SaveAsFile();
-			return true;
+			return SaveAsFile();
 		} // fin del método ExportToHTML()
 
 		/// <summary>
