@@ -39,17 +39,17 @@ namespace StateTransitionTestCreator
 		/// </summary>
         public void UpdateGraphic()
 		{
-			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
+			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			
 			Graphics g = Graphics.FromImage(myBitmap);
 			g.Clear(Color.White);
 			
 			
-			for (int i = 0; i < definitionStateMachineTmp.tableStates.definitions.Count; i++) {
+			for (int i = 0; i < stateMachine.tableStates.definitions.Count; i++) {
 				DrawState(i);
 			}
 			
-			for (int i = 0; i < definitionStateMachineTmp.tableTransitions.transitions.Count; i++) {
+			for (int i = 0; i < stateMachine.tableTransitions.transitions.Count; i++) {
 				DrawTransition(i);
 			}
 						
@@ -61,8 +61,8 @@ namespace StateTransitionTestCreator
 		
 		public void DrawState(int index)
 		{
-			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
-			Definition element = (Definition)definitionStateMachineTmp.tableStates.definitions[index];
+			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
+			Definition element = (Definition)stateMachine.tableStates.definitions[index];
 						
 			Font font= new Font("Microsoft Sans Serif", 15, FontStyle.Bold);
 			Setting setting = Setting.Instance;
@@ -99,7 +99,7 @@ namespace StateTransitionTestCreator
 		
 		public void DrawTransition(int index)
 		{
-			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
+			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			Setting setting = Setting.Instance;
 			Graphics g = Graphics.FromImage(myBitmap);
 			Pen pen = new Pen(setting.ColorTransition, setting.WidthTransition);
@@ -107,7 +107,7 @@ namespace StateTransitionTestCreator
 			Point start= new Point();
 			Point end = new Point();
 			
-			Transition transition = (Transition)definitionStateMachineTmp.tableTransitions.transitions[index];
+			Transition transition = (Transition)stateMachine.tableTransitions.transitions[index];
 			
 			State state;
 			state = (State)states[transition.GetStartStateIndex()];

@@ -255,8 +255,8 @@ namespace StateTransitionTestCreator
 				}
 				else
 				{
-					Definition definitionEvnet = (Definition) stateMachine.tableEvents.definitions[stateMachine.tableEvents.definitions.Count - 1];
-					tableTransition.AddEvent(definitionEvnet.NameField);
+					Definition definitionEvent = (Definition) stateMachine.tableEvents.definitions[stateMachine.tableEvents.definitions.Count - 1];
+					tableTransition.AddEvent(definitionEvent.NameField);
 				}
 			}
 		}
@@ -289,25 +289,25 @@ namespace StateTransitionTestCreator
 			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 
 			// the transition in this row
-			Transition endStateToAdd = (Transition) transitions[index];
+			Transition transition = (Transition) transitions[index];
 
 			for (int count = 0; count < stateMachine.tableStates.definitions.Count; count++)
 			{
 				// update the end-states
 				Definition definitionState = (Definition) stateMachine.tableStates.definitions[count];
-				endStateToAdd.AddEndState(definitionState.NameField);
-				endStateToAdd.SetSelectedEndState(0);
+				transition.AddEndState(definitionState.NameField);
+				transition.SetSelectedEndState(0);
 
 				// update the start-states
-				endStateToAdd.AddStartState(definitionState.NameField);
-				endStateToAdd.SetSelectedStartState(0);
+				transition.AddStartState(definitionState.NameField);
+				transition.SetSelectedStartState(0);
 			}
 			for (int count = 0; count < stateMachine.tableEvents.definitions.Count; count++)
 			{
 				// update the event
 				Definition definitionEvent = (Definition) stateMachine.tableEvents.definitions[count];
-				endStateToAdd.AddEvent(definitionEvent.NameField);
-				endStateToAdd.SetSelectedEvent(0);
+				transition.AddEvent(definitionEvent.NameField);
+				transition.SetSelectedEvent(0);
 			}
 		} // fin UpdateTransition
 

@@ -53,7 +53,7 @@ namespace StateTransitionTestCreator
         
 		public TestCase(TableTestCases table, int index)
 		{
-			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
+			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			Setting setting = Setting.Instance;
 			
 			tableParent = table;
@@ -153,15 +153,15 @@ namespace StateTransitionTestCreator
 			
 			
 			
-			for (int i = 0; i < definitionStateMachineTmp.tableStates.definitions.Count; i++) {		
+			for (int i = 0; i < stateMachine.tableStates.definitions.Count; i++) {		
 				Definition definition;
-				definition = (Definition)definitionStateMachineTmp.tableStates.definitions[i];
+				definition = (Definition)stateMachine.tableStates.definitions[i];
 				firstState.Items.Add(definition.NameField);
 			}
 			
 			// Show the user a reasonable guess
 			Definition defaultState;
-			defaultState = (Definition)definitionStateMachineTmp.tableStates.definitions[SuggestState()];
+			defaultState = (Definition)stateMachine.tableStates.definitions[SuggestState()];
 			firstState.Text = defaultState.NameField;
 			
 			// Select the current state in the dropdown
@@ -229,18 +229,18 @@ namespace StateTransitionTestCreator
         public void SetFirstState(int index)
         {
         	Definition definition;
-			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
+			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			
 			// Fill the dropdown with the states anew, as the constructor does, without moving the first transition
 			firstState.SelectedItemChanged -= new EventHandler(firstStateClick);
 			firstState.SelectedIndex = -1;
 			firstState.Items.Clear();
-			for (int i = 0; i < definitionStateMachineTmp.tableStates.definitions.Count; i++) {
-				definition = (Definition)definitionStateMachineTmp.tableStates.definitions[i];
+			for (int i = 0; i < stateMachine.tableStates.definitions.Count; i++) {
+				definition = (Definition)stateMachine.tableStates.definitions[i];
 				firstState.Items.Add(definition.NameField);
 			}
 			
-			definition = (Definition)definitionStateMachineTmp.tableStates.definitions[index];
+			definition = (Definition)stateMachine.tableStates.definitions[index];
 			firstState.Text = definition.NameField;
 			firstState.SelectedIndex = index;
 			firstState.SelectedItemChanged += new EventHandler(firstStateClick);
@@ -354,14 +354,14 @@ namespace StateTransitionTestCreator
 		/// </summary>
 		private void firstStateClick(object sender, System.EventArgs e)
 		{
-			DefinitionStateMachine definitionStateMachineTmp = DefinitionStateMachine.Instance;
+			DefinitionStateMachine stateMachine = DefinitionStateMachine.Instance;
 			
 			TestCaseTransition transition;
 			transition = (TestCaseTransition)transitions[0];
 			
 			transition.UpdateTransition(firstState.SelectedIndex);
 			
-			firstStateID = definitionStateMachineTmp.tableStates.GetIndex(firstState.Text);
+			firstStateID = stateMachine.tableStates.GetIndex(firstState.Text);
 			tableParent.UpdateTable();
 		}
 		

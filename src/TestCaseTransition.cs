@@ -14,42 +14,42 @@ namespace StateTransitionTestCreator
 		private TableTestCases tableParent;
 		private int entryStateIndex;
 
-		private bool covered_expr;
+		private bool coveredFlag;
 		public bool covered
 		{
 			get
 			{
-				return covered_expr;
+				return coveredFlag;
 			}
 			set
 			{
-				covered_expr = value;
+				coveredFlag = value;
 			}
 		}
 		
-		private int testCaseTransitionIndex_expr;
+		private int testCaseTransitionIndexValue;
 		public int testCaseTransitionIndex
 		{
 			get
 			{
-				return testCaseTransitionIndex_expr;
+				return testCaseTransitionIndexValue;
 			}
 			set
 			{
-				testCaseTransitionIndex_expr = value;
+				testCaseTransitionIndexValue = value;
 			}
 		}
 		
-		private int testCaseIndex_expr;
+		private int testCaseIndexValue;
 		public int testCaseIndex
 		{
 			get
 			{
-				return testCaseIndex_expr;
+				return testCaseIndexValue;
 			}
 			set
 			{
-				testCaseIndex_expr = value;
+				testCaseIndexValue = value;
 			}
 		}
 		

@@ -14,7 +14,7 @@ namespace StateTransitionTestCreator {
 		private ToolStripMenuItem contextMenuInsert;
 		private ToolStripMenuItem contextMenuMoveDown;
 		private ToolStripMenuItem contextMenuMoveUp;
-		private int definitionIndex;
+		private int transitionIndex;
 		private DomainUpDown eventTransition;
 		private TextBox labelID;
 		private DomainUpDown endState;
@@ -26,7 +26,7 @@ namespace StateTransitionTestCreator {
 		private Color ColorIndicationForeground = Color.Black;
 
 		public Transition(TableTransition tableTransition, int index) {
-			definitionIndex = index;
+			transitionIndex = index;
 			tableParent = tableTransition;
 			contextMenu   = new ContextMenuStrip();
 			contextMenuMoveUp   = new ToolStripMenuItem();
@@ -53,7 +53,7 @@ namespace StateTransitionTestCreator {
 			labelID.ReadOnly = true;
 			labelID.Size     = new Size(WidthID, TransitionHeight);
 			labelID.TabStop  = false;
-			labelID.Text = (definitionIndex + 1).ToString(CultureInfo.InvariantCulture);
+			labelID.Text = (transitionIndex + 1).ToString(CultureInfo.InvariantCulture);
 			labelID.TextAlign = HorizontalAlignment.Center;
 			labelID.MouseDoubleClick += new MouseEventHandler(DoubleClickLabel);
 			labelID.MouseEnter       += new EventHandler(MouseEnterEvent);
@@ -177,15 +177,15 @@ namespace StateTransitionTestCreator {
 		}
 		
 		public void DecreaseID() {
-			definitionIndex--;
+			transitionIndex--;
 			TabIndex -= 1;
-			labelID.Text = (definitionIndex + 1).ToString(CultureInfo.InvariantCulture);
+			labelID.Text = (transitionIndex + 1).ToString(CultureInfo.InvariantCulture);
 		}
 
 		public void IncreaseID() {
-			definitionIndex++;
+			transitionIndex++;
 			TabIndex += 1;
-			labelID.Text = (definitionIndex + 1).ToString(CultureInfo.InvariantCulture);
+			labelID.Text = (transitionIndex + 1).ToString(CultureInfo.InvariantCulture);
 		}
 
 		private void DoubleClickLabel(object sender , EventArgs e) {
@@ -240,27 +240,27 @@ namespace StateTransitionTestCreator {
 		}
 
 		private void DeleteMenuItemClick(object sender , EventArgs e) {
-			tableParent.DeleteTransition(definitionIndex);
+			tableParent.DeleteTransition(transitionIndex);
 		}
 
 		private void InsertMenuItemClick(object sender , EventArgs e) {
-			tableParent.InsertTransition(definitionIndex);
+			tableParent.InsertTransition(transitionIndex);
 		}
 
 		private void MoveUpMenuItemClick(object sender , EventArgs e) {
-			tableParent.SwapTransition(definitionIndex - 1);
+			tableParent.SwapTransition(transitionIndex - 1);
 		}
 		
 		private void MoveDownMenuItemClick(object sender , EventArgs e) {
-			tableParent.SwapTransition(definitionIndex);
+			tableParent.SwapTransition(transitionIndex);
 		}
 
 		private void endStateChanged(object sender , EventArgs e) {
-			tableParent.ContentChanged(definitionIndex);
+			tableParent.ContentChanged(transitionIndex);
 		}
 
 		private void startStateChanged(object sender , EventArgs e) {
-			tableParent.ContentChanged(definitionIndex);
+			tableParent.ContentChanged(transitionIndex);
 		}
 
 		private void EndStateEnter(object sender , EventArgs e) {
