@@ -96,8 +96,8 @@ namespace StateTransitionTestCreator
 				Definition definition = (Definition) stateMachine.tableStates.definitions[count];
 
                 html.Append("<TR>");
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.DescriptionField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>");
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.DescriptionField) + "</TD>");
                 html.Append("</TR>");
 			}
             html.Append("</TABLE>");
@@ -124,8 +124,8 @@ namespace StateTransitionTestCreator
 				Definition definition = (Definition) stateMachine.tableEvents.definitions[count];
 
                 html.Append("<TR>");
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.DescriptionField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>");
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.DescriptionField) + "</TD>");
                 html.Append("</TR>");
 			}
             html.Append("</TABLE>");
@@ -154,13 +154,13 @@ namespace StateTransitionTestCreator
 
                 Transition transitionRow = (Transition) stateMachine.tableTransitions.transitions[count];
                 Definition definition = (Definition) stateMachine.tableStates.definitions[transitionRow.GetSelectedStartState()];
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>");
 
                 definition = (Definition) stateMachine.tableEvents.definitions[transitionRow.GetSelectedEvent()];
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>");
 
                 definition = (Definition) stateMachine.tableStates.definitions[transitionRow.GetSelectedEndState()];
-                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>").ToString();
+                html.Append("<TD valign=top>" + WebUtility.HtmlEncode(definition.NameField) + "</TD>");
 
                 html.Append("</TR>");
 			}
@@ -199,7 +199,7 @@ namespace StateTransitionTestCreator
 			for (int count = 0; count < panel.tableTestCases.TestCaseCount(); count++)
 			{
 				TestCase testCase = panel.tableTestCases.GetTestCase(count);
-            	html.Append("<TD valign=top>" + WebUtility.HtmlEncode(testCase.GetTextFirstState()) + "</TD>").ToString();
+            	html.Append("<TD valign=top>" + WebUtility.HtmlEncode(testCase.GetTextFirstState()) + "</TD>");
 			}
 			html.Append("</TR>");
 
@@ -216,7 +216,7 @@ namespace StateTransitionTestCreator
 					if (testCase.TransitionCount() > transitionCount)
 					{
 						TestCaseTransition transition = testCase.GetTransition(transitionCount);
-                        html.Append("<TD valign=top>" + WebUtility.HtmlEncode(transition.GetTextFirstEvent()) + "</TD>").ToString();
+                        html.Append("<TD valign=top>" + WebUtility.HtmlEncode(transition.GetTextFirstEvent()) + "</TD>");
 					}
 					else
 					{

@@ -63,9 +63,6 @@ namespace StateTransitionTestCreator
 		} // fin ContentChangedEvent
 
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters", MessageId = "System.Windows.Forms.Control.set_Text(System.String)")]
-		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters", MessageId = "System.Windows.Forms.Control.set_Text(System.String)")]
-		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters", MessageId = "System.Windows.Forms.Control.set_Text(System.String)")]
-		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters", MessageId = "System.Windows.Forms.Control.set_Text(System.String)")]
 		public TableTransition(Point position, int rowMaximum, string name) :
 			base()
 		{
@@ -73,7 +70,7 @@ namespace StateTransitionTestCreator
 			labelHeaderId.BackColor = System.Drawing.SystemColors.ControlText;
 			labelHeaderId.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			labelHeaderId.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold,
-				GraphicsUnit.Point, ((byte)(0)));
+				GraphicsUnit.Point, 0);
 			labelHeaderId.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
 			labelHeaderId.Location = new Point(-1, -1);
 			labelHeaderId.Size = new Size(27, 20);
@@ -85,7 +82,7 @@ namespace StateTransitionTestCreator
 			labelStartState.BackColor = System.Drawing.SystemColors.ControlText;
 			labelStartState.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			labelStartState.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold,
-				GraphicsUnit.Point, ((byte)(0)));
+				GraphicsUnit.Point, 0);
 			labelStartState.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
 			labelStartState.Location = new Point(23, -1);
 			labelStartState.Size = new Size(102, 20);
@@ -97,7 +94,7 @@ namespace StateTransitionTestCreator
 			labelEvent.BackColor = System.Drawing.SystemColors.ControlText;
 			labelEvent.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			labelEvent.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold,
-				GraphicsUnit.Point, ((byte)(0)));
+				GraphicsUnit.Point, 0);
 			labelEvent.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
 			labelEvent.Location = new Point(122, -1);
 			labelEvent.Size = new Size(104, 20);
@@ -109,7 +106,7 @@ namespace StateTransitionTestCreator
 			labelEndState.BackColor = System.Drawing.SystemColors.ControlText;
 			labelEndState.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			labelEndState.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold,
-				GraphicsUnit.Point, ((byte)(0)));
+				GraphicsUnit.Point, 0);
 			labelEndState.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
 			labelEndState.Location = new Point(223, -1);
 			labelEndState.Size = new Size(102, 20);
@@ -138,7 +135,7 @@ namespace StateTransitionTestCreator
 			Controls.Add(this.panelHeader);
 			
 			this.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold,
-				GraphicsUnit.Point, ((byte)(0)));
+				GraphicsUnit.Point, 0);
 			Height = positionBody.Y + rowMaximum * 20 + 5;
 			Location = position;
 			Text = name;

@@ -121,7 +121,7 @@ namespace StateTransitionTestCreator
 			caption = new Label();
 			caption.BackColor = setting.ColorIdleBackground;
 			caption.BorderStyle = BorderStyle.FixedSingle;
-			caption.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			caption.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			caption.ForeColor = setting.ColorIdleForeground;
 			caption.Size = new System.Drawing.Size(100, 16);
 			caption.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
