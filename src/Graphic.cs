@@ -77,12 +77,12 @@ namespace StateTransitionTestCreator
 			// Fill first, so that the outline stays on all four sides
 			g.FillRectangle( background, 
 			                state.location.X, state.location.Y,
-			                200, 50);
+			                Setting.StateWidth, Setting.StateHeight);
 			
 			// DRAW RECTANGE  
 			g.DrawRectangle(	pen, 
 			                	state.location.X, state.location.Y, 
-			                	200, 50);
+			                	Setting.StateWidth, Setting.StateHeight);
 			                
 			//Draw Text
 			g.DrawString(	element.NameField,
@@ -122,8 +122,8 @@ namespace StateTransitionTestCreator
 			
 			if(end.Y == start.Y) { 
 				// From to equal
-				start.Y = state.location.Y+50;
-				end.Y =  state.location.Y+ 50 + 20;
+				start.Y = state.location.Y + Setting.StateHeight;
+				end.Y =  state.location.Y + Setting.StateHeight + 20;
 				g.DrawLine(pen, 
 				           start, end); 
 				        
@@ -142,7 +142,7 @@ namespace StateTransitionTestCreator
 				           end, new Point(end.X + 10, end.Y + 10)); 
 			}else if(end.Y > start.Y) { 
 				// To down
-				start.Y = state.location.Y+50;
+				start.Y = state.location.Y + Setting.StateHeight;
 				
 				g.DrawLine(pen, 
 				           start, end); 
@@ -154,7 +154,7 @@ namespace StateTransitionTestCreator
 			}else{
 				// To up
 				start.Y = state.location.Y;
-				end.Y = stateEnd.location.Y+50;
+				end.Y = stateEnd.location.Y + Setting.StateHeight;
 				
 				g.DrawLine(pen, start, end); 
 				g.DrawLine(pen, 

@@ -329,7 +329,7 @@ namespace StateTransitionTestCreator
 				transitionToAdd.Location = new Point(x, y);
 
 				// set next ordinate
-				y += 20;
+				y += Transition.TransitionHeight;
 			}
 		} // fin UpdateTable
 
@@ -440,7 +440,7 @@ namespace StateTransitionTestCreator
 				transitionToAdd.Location = new Point(x, y);
 
 				// set next ordinate
-				y += 20;
+				y += Transition.TransitionHeight;
 			}
 		} // fin RedrawDefinitionStateMachine
 	} // fin de la clase TableTransition

@@ -123,7 +123,7 @@ namespace StateTransitionTestCreator
 			caption.BorderStyle = BorderStyle.FixedSingle;
 			caption.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			caption.ForeColor = setting.ColorIdleForeground;
-			caption.Size = new System.Drawing.Size(100, 16);
+			caption.Size = new System.Drawing.Size(Setting.ElementWidth, 16);
 			caption.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			caption.ContextMenuStrip = contextMenu;
 			
@@ -145,7 +145,7 @@ namespace StateTransitionTestCreator
 			firstState.BorderStyle = BorderStyle.FixedSingle;
 			firstState.Location = new System.Drawing.Point(0, 0);
 			firstState.ReadOnly = true;
-			firstState.Size = new System.Drawing.Size(100, 19);
+			firstState.Size = new System.Drawing.Size(Setting.ElementWidth, Setting.ElementHeight);
 			firstState.Wrap = true;
 						
 			firstState.Enter += new EventHandler(StartStateEnter);
@@ -172,7 +172,7 @@ namespace StateTransitionTestCreator
 			lastEvent = new Label();
 			lastEvent.BorderStyle = BorderStyle.FixedSingle;
 			lastEvent.Location = new System.Drawing.Point(0, 57);
-			lastEvent.Size = new System.Drawing.Size(100, 19);
+			lastEvent.Size = new System.Drawing.Size(Setting.ElementWidth, Setting.ElementHeight);
 			
 			// MenuItem Add new transition Event
 			lastEvent.Click += new EventHandler(lastEventClick);

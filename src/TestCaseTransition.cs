@@ -69,7 +69,7 @@ namespace StateTransitionTestCreator
 			this.firstEvent.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.firstEvent.Location = new System.Drawing.Point(30, 19);
 			this.firstEvent.ReadOnly = true;
-			this.firstEvent.Size = new System.Drawing.Size(100, 19);
+			this.firstEvent.Size = new System.Drawing.Size(Setting.ElementWidth, Setting.ElementHeight);
 			this.firstEvent.Wrap = true;
 			
 			UpdateFirstEvent(stateIndex);
@@ -79,12 +79,12 @@ namespace StateTransitionTestCreator
 			// state
 			this.endState.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.endState.Location = new System.Drawing.Point(30, 38);
-			this.endState.Size = new System.Drawing.Size(100, 19);
+			this.endState.Size = new System.Drawing.Size(Setting.ElementWidth, Setting.ElementHeight);
 			this.endState.BackColor = System.Drawing.SystemColors.Control;
 
 			UpdateEndState(stateIndex, firstEvent.Text);
 			
-			this.Size = new System.Drawing.Size(100, 57);
+			this.Size = new System.Drawing.Size(Setting.ElementWidth, 57);
 			this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			
 			this.MouseEnter += new EventHandler(this.MouseEnterEvent);
