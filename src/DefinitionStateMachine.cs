@@ -9,15 +9,15 @@ namespace StateTransitionTestCreator
 	internal class DefinitionStateMachine:Panel, IDefinitionStateMachine
 	{
 		/// <summary>
-		/// IDOC[MEMBER] STORAGE the table holding the definitios representing the events
+		/// The table holding the definitios representing the events
 		/// </summary>
 		public TableDefinition tableEvents;
 		/// <summary>
-		/// IDOC[MEMBER] STORAGE the table holding the definitios representing the states
+		/// The table holding the definitios representing the states
 		/// </summary>
 		public TableDefinition tableStates;
 		/// <summary>
-		/// IDOC[MEMBER] STORAGE the table holding the transitions
+		/// The table holding the transitions
 		/// </summary>
 		public TableTransition tableTransitions;
 

@@ -10,7 +10,7 @@ namespace StateTransitionTestCreator
 	internal class Graphic:Panel
 	{
 		/// <summary>
-		/// IDOC[MEMBER] Bitmap of the current state and transition diagram
+		/// Bitmap of the current state and transition diagram
 		/// </summary>
 		public Bitmap myBitmap;
         private ArrayList states = new ArrayList();

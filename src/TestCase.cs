@@ -10,12 +10,12 @@ namespace StateTransitionTestCreator
 	/// </summary>
 	internal class TestCase:Panel, ITestCase
 	{
-		// IDOC[MEMBER] Header label of one test case (showing the index)
+		// Header label of one test case (showing the index)
 		private Label caption;
 		
 		
 		private ContextMenuStrip contextMenu;
-		// IDOC[MEMBER] Popup menu item allowing the user to delete the current test case and queueing a refresh of the TableTestCases
+		// Popup menu item allowing the user to delete the current test case and queueing a refresh of the TableTestCases
 		private ToolStripMenuItem contextMenuDelete;
 		private ToolStripMenuItem contextMenuDuplicate;
 		private ToolStripMenuItem contextMenuInsert;
@@ -24,20 +24,20 @@ namespace StateTransitionTestCreator
 		private ToolStripMenuItem contextMenuRight;
 		private ToolStripMenuItem contextMenuSplit;
 		/// <summary>
-		/// IDOC[MEMBER] Dropdown showing the selectable states this test case can start 
+		/// Dropdown showing the selectable states this test case can start 
 		/// with.
 		/// </summary>
 		private DomainUpDown firstState;
 		public Label lastEvent;
-		// IDOC[MEMBER] Parent TableTestCases this test case belongs to
+		// Parent TableTestCases this test case belongs to
 		private TableTestCases tableParent;
-		// IDOC[MEMBER] Index of this test case
+		// Index of this test case
 		private int testCaseIndex;
-		// IDOC[MEMBER] Current ID of the startstate of this test case
+		// Current ID of the startstate of this test case
 		private int firstStateID;
 
 		/// <summary>
-		/// IDOC[MEMBER] Whether the table is split at this test case
+		/// Whether the table is split at this test case
 		/// </summary>
 		private bool isSplit;
 		public bool split {
